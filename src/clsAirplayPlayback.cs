@@ -57,10 +57,9 @@ namespace UploadFMV
         /// </summary>
         public clsAirplayPlayback(bool useProxy, string offlineAudioFiles, string noProxyMediaPlayer)
         {
-            // The player is created by class id, so the COM component must be registered on the
-            // machine or CreateInstance throws.
-            Type t = Type.GetTypeFromCLSID(new Guid("0098EE5A-A013-4BE2-BC53-50528199CF4B"));
-            _player = (WEBPLAYERLib.AirCheckWebPlayer)System.Activator.CreateInstance(t);
+            // The player is created through its interop class, so the COM component must be
+            // registered on the machine.
+            _player = new WEBPLAYERLib.AirCheckWebPlayer();
             _playing = false;
             _useProxy = useProxy;
             _offlineAudioFiles = offlineAudioFiles;
@@ -73,6 +72,11 @@ namespace UploadFMV
         public bool StartPlayback(int meta_title_id, string fieldRecorderAddress, int stationID, DateTime airplayStartTime, DateTime airplayEndTime, bool useVideoStoryboard)
         {
             bool success = false;
+
+            // Without the proxy player the offline file plays in the external media player; _playing
+            // stays false, so StopPlayback closes that player.
+            if (!_useProxy)
+                return (StartPlaybackNoProxy(meta_title_id, useVideoStoryboard));
 
             // The first call stores the airplay and starts at its beginning. Later calls either
             // restart from the airplay start if the end was reached, or unpause; otherwise they

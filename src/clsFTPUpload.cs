@@ -205,7 +205,13 @@ namespace UploadFMV
 
                         using (FileStream fileStream = new FileStream(localFilePath, FileMode.Open))
                         {
-                            client.UploadFile(fileStream, _ftpRemoteDir + ftpFileToCreate);
+                            // SSH.NET reports the bytes sent on other threads, after the stream may be closed.
+                            long fileLength = fileStream.Length;
+                            client.UploadFile(fileStream, _ftpRemoteDir + ftpFileToCreate, (bytesSent) =>
+                            {
+                                if (EOneUploadProgress != null)
+                                    EOneUploadProgress(meta_title_id, (int)((long)bytesSent * 100 / fileLength));
+                            });
                             fileStream.Close();
                         }
 
