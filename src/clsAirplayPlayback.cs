@@ -133,11 +133,11 @@ namespace UploadFMV
                 try
                 {
                     _noProxyProcess = Process.Start(_noProxyMediaPlayer, file);
+                    success = true;
                 }
                 catch (Exception)
                 {
                 }
-                success = true;
             }
             return (success);
         }
@@ -356,7 +356,7 @@ namespace UploadFMV
             TimeSpan difference = _player.When - _startCurrentRegion;
             // The step is a fraction of the airplay length, not of the region: 0.1 of a 30 s
             // airplay is 3 s. The result is capped at the region end.
-            double secondsAhead = System.Math.Min(difference.TotalSeconds + (_airplayDuration * durationFraction), _regionDuration);
+            double secondsAhead = System.Math.Min(difference.TotalSeconds + (_airplayDuration * durationFraction), (_endCurrentRegion - _startCurrentRegion).TotalSeconds);
             _player.When = _startCurrentRegion.AddSeconds(secondsAhead);
             // Landing on the end leaves the player paused and returns false.
             if (_player.When == _endCurrentRegion)
@@ -383,7 +383,7 @@ namespace UploadFMV
             _player.Paused = true;
             TimeSpan difference = _player.When - _startCurrentRegion;
             // Capped at the region end; landing there leaves the player paused and returns false.
-            double seconds = System.Math.Min(difference.TotalSeconds + secondsAhead, _regionDuration);
+            double seconds = System.Math.Min(difference.TotalSeconds + secondsAhead, (_endCurrentRegion - _startCurrentRegion).TotalSeconds);
             _player.When = _startCurrentRegion.AddSeconds(seconds);
             if (_player.When == _endCurrentRegion)
             {

@@ -203,7 +203,7 @@ namespace UploadFMV
                         if (!client.Exists(_ftpRemoteDir))
                             client.CreateDirectory(_ftpRemoteDir);
 
-                        using (FileStream fileStream = new FileStream(localFilePath, FileMode.Open))
+                        using (FileStream fileStream = new FileStream(localFilePath, FileMode.Open, FileAccess.Read))
                         {
                             // SSH.NET reports the bytes sent on other threads, after the stream may be closed.
                             long fileLength = fileStream.Length;

@@ -58,6 +58,22 @@ namespace UploadFMV.Tests
         }
 
         [Fact]
+        public void StepsReachTheEndOfAnAirplayWithFractionalSecondsAndThenWrapToItsStart()
+        {
+            clsAirplayPlayback playback = new clsAirplayPlayback(true, "", "");
+            bool reachedEnd;
+            Assert.True(playback.StartPlayback(101, "127.0.0.1", 7, START, END.AddSeconds(0.5), true));
+            Assert.False(playback.MovePlaypoint(2.0));
+            Assert.Equal(END.AddSeconds(0.5), PlayPoint(playback, out reachedEnd));
+            Assert.True(reachedEnd);
+            Assert.True(playback.MovePlaypoint(0.1));
+            Assert.InRange(PlayPoint(playback, out reachedEnd), START, START.AddSeconds(1));
+            Assert.False(playback.MovePlaypoint(60));
+            Assert.Equal(END.AddSeconds(0.5), PlayPoint(playback, out reachedEnd));
+            playback.StopPlayback();
+        }
+
+        [Fact]
         public void WithoutProxyTheMediaPlayerPlaysTheOfflineFile()
         {
             string player = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "recordingplayer");

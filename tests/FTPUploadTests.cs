@@ -48,8 +48,12 @@ namespace UploadFMV.Tests
             ftpUpload.EOneUploadProgress = (meta_title_id, percent) => { lock (ended) percentUploaded = Math.Max(percentUploaded, percent); };
             ftpUpload.EOneUploadEnded = (meta_title_id, uploadSuccessful) => { events += "ended " + meta_title_id + " " + uploadSuccessful + ";"; ended.Set(); };
 
-            ftpUpload.UploadPage(9101, localFile);
-            Assert.True(ended.WaitOne(60000));
+            // Another program reads the file meanwhile and lets others only read it.
+            using (new FileStream(localFile, FileMode.Open, FileAccess.Read, FileShare.Read))
+            {
+                ftpUpload.UploadPage(9101, localFile);
+                Assert.True(ended.WaitOne(60000));
+            }
             ftpUpload.Exit(true);
             Assert.Equal("started 9101;ended 9101 True;", events);
             Assert.True(SpinWait.SpinUntil(() => percentUploaded == 100, 5000));

@@ -29,8 +29,9 @@ namespace WEBPLAYERLib
         {
             get
             {
+                // Play holds at the end of the play source; a seek is kept where it was set.
                 DateTime when = _paused ? _when : _when + (DateTime.Now - _runningSince);
-                return ((when > _sourceEnd) ? _sourceEnd : when);
+                return ((_when < _sourceEnd && when > _sourceEnd) ? _sourceEnd : when);
             }
             set
             {
