@@ -554,8 +554,8 @@ namespace UploadFMV
             // Always false when not using the proxy player.
             if (_useProxy)
             {
-                DateTime curHere = _player.When;
-                within = ((_playing) && (curHere >= _airplayStartTime) && (curHere <= _airplayEndTime));
+                DateTime playPoint = _player.When;
+                within = ((_playing) && (playPoint >= _airplayStartTime) && (playPoint <= _airplayEndTime));
             }
             return (within);
         }
