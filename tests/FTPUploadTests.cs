@@ -7,7 +7,7 @@ using Xunit;
 namespace UploadFMV.Tests
 {
     /// <summary>
-    /// Job 8 through clsFTPUpload against the SFTP server that stubs/sftp starts.
+    /// The background upload through clsFTPUpload against the SFTP server that stubs/sftp starts.
     /// </summary>
     public class FTPUploadTests
     {

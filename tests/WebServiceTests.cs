@@ -6,8 +6,8 @@ using Xunit;
 namespace UploadFMV.Tests
 {
     /// <summary>
-    /// Jobs 1 to 5 through clsWebService and clsCreatives against the web service stand-in; each test
-    /// walks its own mediaset.
+    /// Login, mediasets, the creative walk and other airplays through clsWebService and clsCreatives
+    /// against the web service stand-in; each test walks its own mediaset.
     /// </summary>
     public class WebServiceTests
     {
